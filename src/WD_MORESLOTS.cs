@@ -38,9 +38,9 @@ public class WD_MoreSlots : BaseUnityPlugin
         SplitInventoryBar = Config.Bind("Settings", "SplitInventoryBar", false, "If true, splits the inventory bar into two rows." );
         KeepItemsOnDeath = Config.Bind("Settings", "KeepItemsOnDeath", false, "If true, the player keeps items after death.");
 
-        Harmony.CreateAndPatchAll(typeof(MoreSlotsPatch));
-        Harmony.CreateAndPatchAll(typeof(DropAllItemsPatch));
-        Harmony.CreateAndPatchAll(typeof(InventoryLayoutPatch));
+        new Harmony("WD_MoreSlots").CreateClassProcessor(typeof(MoreSlotsPatch)).Patch();
+        new Harmony("WD_MoreSlots").CreateClassProcessor(typeof(DropAllItemsPatch)).Patch();
+        new Harmony("WD_MoreSlots").CreateClassProcessor(typeof(InventoryLayoutPatch)).Patch();
         Logger.LogInfo($"[WD_MoreSlots] Loaded with {DesiredSlotCount.Value} slots. Split: {SplitInventoryBar.Value}. Keep items on death: {KeepItemsOnDeath.Value}");
     }
 }
