@@ -62,7 +62,7 @@ public static class MoreSlotsPatch
             availableSlotsField.SetValue(__instance, WD_MoreSlots.DesiredSlotCount.Value);
         }
 
-        var playerField = typeof(PlayerInventory).GetField("player", BindingFlags.NonPublic | BindingFlags.Instance);
+        var playerField = typeof(PlayerInventory).GetField("player", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
         object playerInstance = playerField?.GetValue(__instance);
         var isDeadField = playerInstance?.GetType().GetField("_isDead", BindingFlags.NonPublic | BindingFlags.Instance);
         bool isPlayerDead = false;

@@ -1,4 +1,4 @@
-// Stand-in for the BepInEx mod loader: the plug-in attribute, the plug-in's config file and its logger.
+// Stand-in for the BepInEx mod loader: the plug-in attribute, its config file and logger.
 using System;
 using System.IO;
 using System.Reflection;

@@ -1,4 +1,4 @@
-// Stand-in for Photon Fusion: a runner that spawns objects in this process, with no network.
+// Stand-in for Photon Fusion: a runner that spawns objects locally, with no network.
 using System.Collections.Generic;
 using UnityEngine;
 

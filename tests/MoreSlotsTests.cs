@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using Fusion;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,9 +16,10 @@ public class MoreSlotsTests
         new GameObject().AddComponent<WD_MoreSlots>();
     }
 
-    private static PlayerInventory InventoryWithItems()
+    private static PlayerInventory InventoryWithItems(bool dead = false)
     {
         var player = new GameObject().AddComponent<FPP_Player>();
+        typeof(FPP_Player).GetField("_isDead", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(player, dead);
         player.Runner = new NetworkRunner();
         player.characterController = player.gameObject.AddComponent<CharacterController>();
         var inventory = new GameObject().AddComponent<PlayerInventory>();
@@ -50,6 +52,14 @@ public class MoreSlotsTests
         Assert.Equal(2, inventory.itemSlots[0].amount);
         Assert.Equal(new[] { 0.5f, 0.25f }, inventory.itemSlots[0].damagesPerItem);
         Assert.Equal(new[] { "c" }, inventory.itemSlots[1].customPropertyPerItem);
+    }
+
+    [Fact]
+    public void CheckSlotsLeavesADeadPlayersNewSlotsEmpty()
+    {
+        PlayerInventory inventory = InventoryWithItems(true);
+        inventory.CheckSlots();
+        Assert.Null(inventory.itemSlots[0].assignedItem);
     }
 
     [Theory]
