@@ -87,7 +87,7 @@ public static class MoreSlotsPatch
 
         __instance.SpawnItemSlots();
 
-        if (!isPlayerDead)
+        if (!isPlayerDead || WD_MoreSlots.KeepItemsOnDeath.Value)
         {
             for (int i = 0; i < Mathf.Min(oldItems.Count, __instance.itemSlots.Count); i++)
             {

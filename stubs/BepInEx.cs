@@ -9,22 +9,19 @@ namespace BepInEx
 {
     public class BepInPlugin : Attribute
     {
-        public string GUID, Name;
+        public string GUID;
 
         public BepInPlugin(string guid, string name, string version)
         {
             GUID = guid;
-            Name = name;
         }
     }
 
     public class ManualLogSource
     {
-        public string SourceName;
-
         public void LogInfo(object data)
         {
-            Console.WriteLine($"[Info   :{SourceName}] {data}");
+            Console.WriteLine(data);
         }
     }
 
@@ -37,7 +34,7 @@ namespace BepInEx
         {
             var info = GetType().GetCustomAttribute<BepInPlugin>();
             Config = new ConfigFile(Path.Combine("BepInEx", "config", info.GUID + ".cfg"));
-            Logger = new ManualLogSource { SourceName = info.Name };
+            Logger = new ManualLogSource();
         }
     }
 }

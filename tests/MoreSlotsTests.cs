@@ -54,12 +54,15 @@ public class MoreSlotsTests
         Assert.Equal(new[] { "c" }, inventory.itemSlots[1].customPropertyPerItem);
     }
 
-    [Fact]
-    public void CheckSlotsLeavesADeadPlayersNewSlotsEmpty()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void CheckSlotsLeavesADeadPlayersNewSlotsEmptyUnlessKept(bool keep)
     {
+        WD_MoreSlots.KeepItemsOnDeath.Value = keep;
         PlayerInventory inventory = InventoryWithItems(true);
         inventory.CheckSlots();
-        Assert.Null(inventory.itemSlots[0].assignedItem);
+        Assert.Equal(keep, inventory.itemSlots[0].assignedItem != null);
     }
 
     [Theory]
